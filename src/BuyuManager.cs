@@ -97,6 +97,8 @@ namespace Game
 				AppMain.Inst.ViewMgr.GetView<BuyuResumePanel>("BuyuResumePanel").Dispose();
 			}
 			Dispose();
+			GlobalData.Player.PStatus = PlayerStatus.Home;
+			AppMain.Inst.ViewMgr.GetView<SelectPanel>("SelectPanel").Show();
 		}
 
 		#region Game process
@@ -238,7 +240,7 @@ namespace Game
 
 		public void QteRoundOver()
 		{
-			if (BigFishData.isLife)
+			if (Shipdata.IsLife)
 			{
 				Gameing = false;
 				tickFlag = false;

@@ -279,6 +279,7 @@ namespace Game
 
         public void PauseGame()
         {
+            Timers.inst.Remove(PlayFlowByIndex);
         }
 
         public void ResumeGame()

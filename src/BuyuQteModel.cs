@@ -11,7 +11,7 @@ namespace Game
 	{
 		TimeBezierCurve tbc;
 
-		private TargetCurveParam curParam;
+		private FishCurveParam curParam;
 		private Vector3 targetVec = new Vector3(-2000,900,-55);
 		// Use this for initialization
 		void Start()
@@ -20,7 +20,7 @@ namespace Game
 			curveSet();
 		}
 
-		public TargetCurveParam CurParam
+		public FishCurveParam CurParam
 		{
 			set
 			{

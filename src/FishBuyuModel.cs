@@ -12,7 +12,7 @@ namespace Game
         private FishTemp fishtemp;
         public SkeletonAnimation Anim;
         private TimeBezierCurve timebc;
-        private TargetCurveParam curveParam;
+        private FishCurveParam curveParam;
 
         private bool endshowFlag = false;
 

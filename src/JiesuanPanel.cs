@@ -144,6 +144,7 @@ namespace Game
         {
             AppMain.Inst.ViewMgr.GetView<SelectPanel>("SelectPanel").Show();
             BuyuManager.Inst.Dispose();
+            GlobalData.Player.PStatus = PlayerStatus.Home;
             Dispose();
         }
     }

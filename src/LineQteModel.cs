@@ -225,7 +225,7 @@ namespace Game
             BuyuManager.Inst.StopLine();
 
             FaileOverCb();
-            OnOver();
+            removeHoldEffect();
 		}
 
         public void OnHit()
