@@ -15,8 +15,7 @@ public static class Program
     public static void Main()
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        new GameObject("AppMain").AddComponent<AppMain>();
-        Engine.Step(1f / FramesPerSecond);
+        Start();
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -25,13 +24,26 @@ public static class Program
             Console.WriteLine("> " + line);
             try
             {
-                Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                Run(line);
             }
             catch (Exception e)
             {
-                Console.WriteLine("error: " + e.Message);
+                Console.WriteLine("error: " + e);
             }
         }
+    }
+
+    /// <summary>What the engine does on start: the first scene's object gets AppMain; one frame.</summary>
+    public static void Start()
+    {
+        new GameObject("AppMain").AddComponent<AppMain>();
+        Engine.Step(1f / FramesPerSecond);
+    }
+
+    /// <summary>One typed line.</summary>
+    public static void Run(string line)
+    {
+        Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
     }
 
     static void Run(string[] words)
@@ -83,7 +95,7 @@ public static class Program
     }
 
     /// <summary>A shown object by names from a shown window down; a list item by its index.</summary>
-    static GObject Find(string path)
+    public static GObject Find(string path)
     {
         var names = path.Split('/');
         GObject cur = null;
@@ -116,7 +128,9 @@ public static class Program
         {
             var anim = go.GetComponent<SkeletonAnimation>();
             var pos = go.transform.position;
-            if (anim != null && pos.x > -5000) Console.WriteLine("  world " + go.name + " " + pos + " " + anim.AnimationName);
+            var parent = go.transform.parent;
+            var name = parent == null || parent.parent == null ? go.name : parent.gameObject.name + "/" + go.name;
+            if (anim != null && pos.x > -5000) Console.WriteLine("  world " + name + " " + pos + " " + anim.AnimationName + (anim.skeleton.A < 1 ? " (dimmed)" : ""));
             foreach (var source in go.GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying && s.gameObject == go))
             {
                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  sound {0} at {1:0.0}s volume {2:0.##}{3}", source.clip.name, source.time, source.volume, source.loop ? " loop" : ""));
@@ -126,9 +140,10 @@ public static class Program
 
     static void PrintObject(GObject obj, string indent)
     {
-        var line = indent + obj.name;
+        var line = indent + obj.name + string.Format(CultureInfo.InvariantCulture, " @{0:0.#},{1:0.#}", obj.x, obj.y);
         if (obj is GTextField t) line += " \"" + t.text + "\"";
         if (obj is GLoader l && l.url.Length > 0) line += " url=" + l.url;
+        if (obj is GImage) line += string.Format(CultureInfo.InvariantCulture, " width={0:0.#}", obj.width);
         if (obj is GButton b && b.mode == ButtonMode.Check) line += b.selected ? " [x]" : " [ ]";
         if (obj is GSlider s) line += " value=" + s.value;
         if (obj is GList list) line += " items=" + list.numItems + " selected=" + list.selectedIndex;

@@ -13,13 +13,15 @@ namespace Game
         protected string objName;
 
         /// <summary>
-        /// Adds the package and registers the item extensions before the content is created.
+        /// Adds the package and registers the item extensions before the content is created; the
+        /// panel is initialised at once, so its children are there before it shows.
         /// </summary>
         protected void CreateUI()
         {
             AppMain.Inst.ResMgr.AddUIPackage(pkgName);
             setItemExtension();
             contentPane = UIPackage.CreateObject(pkgName, objName).asCom;
+            Init();
         }
 
         protected virtual void setItemExtension()

@@ -105,6 +105,8 @@ namespace Game
             // BuyuPicCom. The casts in OnInit and playPic depend on this.
             UIObjectFactory.SetPackageItemExtension(UIPackage.GetItemURL("Base","HpBar"),typeof(BuyuHpBar));
             UIObjectFactory.SetPackageItemExtension(UIPackage.GetItemURL(pkgName,"PicCom"),typeof(BuyuPicCom));
+            UIObjectFactory.SetPackageItemExtension(UIPackage.GetItemURL(pkgName,"BuyuTime"),typeof(BuyuTime));
+            UIObjectFactory.SetPackageItemExtension(UIPackage.GetItemURL(pkgName,"QteEndShowCom"),typeof(QteEndShowCom));
         }
 
         protected override void OnShown()

@@ -142,9 +142,9 @@ namespace Game
 
         private void clickReturn()
         {
-            AppMain.Inst.ViewMgr.GetView<SelectPanel>("SelectPanel").Show();
             BuyuManager.Inst.Dispose();
             GlobalData.Player.PStatus = PlayerStatus.Home;
+            AppMain.Inst.ViewMgr.GetView<SelectPanel>("SelectPanel").Show();
             Dispose();
         }
     }

@@ -10,7 +10,7 @@ namespace Game
     {
         /// <summary>
         /// The points a beat map gives when every touch is perfect: a point prompt is one touch; a
-        /// hold is its touch, a tick every half beat (halfBeat ms) of its length and its end.
+        /// hold is its touch, a tick on each half beat (halfBeat ms) before its end, and its end.
         /// </summary>
         public static int CalcBuyuAllCount(List<BuyuBeatData> beats, int halfBeat)
         {
@@ -23,7 +23,7 @@ namespace Game
                 {
                     continue;
                 }
-                touches += QteClickMgr.Inst.IsLine(temp) ? 2 + beat.length / halfBeat : 1;
+                touches += QteClickMgr.Inst.IsLine(temp) ? 1 + beat.length / halfBeat : 1;
             }
             return touches * QteScoreMgr.PerfectScore;
         }

@@ -360,12 +360,17 @@ namespace FairyGUI
         {
             if (isDisposed || isShowing) return;
             GRoot.inst.AddChild(this);
-            if (!inited)
-            {
-                inited = true;
-                OnInit();
-            }
-            DoShowAnimation();
+            if (inited) DoShowAnimation();
+            else Init();
+        }
+
+        /// <summary>Runs OnInit once; a window already shown then plays its show.</summary>
+        public void Init()
+        {
+            if (inited) return;
+            inited = true;
+            OnInit();
+            if (isShowing) DoShowAnimation();
         }
 
         public void Hide()
@@ -439,6 +444,7 @@ namespace FairyGUI
             timesLeft = times;
             this.onComplete = onComplete;
             Stage.transitions.Add(this);
+            if (delay <= 0) Apply(0);
         }
 
         /// <summary>Stops at the end values, without the completion callback.</summary>
@@ -494,8 +500,13 @@ namespace FairyGUI
         {
             foreach (var i in items)
             {
-                var target = owner.GetChild(i.target);
+                var target = i.target == null ? owner : owner.GetChild(i.target);
                 if (t < i.time || target == null) continue;
+                if (i.type == "Visible")
+                {
+                    target.visible = i.start[0] != 0;
+                    continue;
+                }
                 float p = i.duration <= 0 ? 1 : Math.Min(1, (t - i.time) / i.duration);
                 float a = i.start[0] + (i.end[0] - i.start[0]) * p, b = i.start[1] + (i.end[1] - i.start[1]) * p;
                 if (i.type == "Size") target.SetSize(a, b);

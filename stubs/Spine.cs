@@ -51,7 +51,7 @@ namespace Spine
     public class AnimationState
     {
         /// <summary>How long every animation of a placeholder skeleton lasts.</summary>
-        public const float PlaceholderDuration = 1f;
+        public const float PlaceholderDuration = 1.2f;
 
         readonly Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
 
