@@ -1,14 +1,11 @@
 namespace Game
 {
     /// <summary>
-    /// The round's score. A perfect touch gives PerfectScore points, a good one GoodScore; the
-    /// combo (ClickCount) counts the touches since the last miss.
+    /// The round's score: a point for every good or perfect touch. The combo (ClickCount) counts
+    /// the touches since the last miss.
     /// </summary>
     public class QteScoreMgr
     {
-        public const int GoodScore = 1;
-        public const int PerfectScore = 2;
-
         private int allCount;
 
         public int curScore;
@@ -47,13 +44,12 @@ namespace Game
             if (type == 1)
             {
                 perfectCount++;
-                curScore += PerfectScore;
             }
             else
             {
                 goodCount++;
-                curScore += GoodScore;
             }
+            curScore++;
             ClickCount++;
             if (ClickCount > maxCombo)
             {

@@ -9,12 +9,12 @@ namespace Game
     public static class UIUtils
     {
         /// <summary>
-        /// The points a beat map gives when every touch is perfect: a point prompt is one touch; a
-        /// hold is its touch, a tick on each half beat (halfBeat ms) before its end, and its end.
+        /// The points a beat map can give: a point prompt is one touch; a hold is its touch, a tick
+        /// on each half beat (halfBeat ms) before its end, and its end.
         /// </summary>
         public static int CalcBuyuAllCount(List<BuyuBeatData> beats, int halfBeat)
         {
-            int touches = 0;
+            int count = 0;
             foreach (BuyuBeatData beat in beats)
             {
                 BuyuElementTemp temp = AppMain.Inst.ConfigMgr.BuyuElementConfig.Get(beat.eleId);
@@ -23,9 +23,9 @@ namespace Game
                 {
                     continue;
                 }
-                touches += QteClickMgr.Inst.IsLine(temp) ? 1 + beat.length / halfBeat : 1;
+                count += QteClickMgr.Inst.IsLine(temp) ? 1 + beat.length / halfBeat : 1;
             }
-            return touches * QteScoreMgr.PerfectScore;
+            return count;
         }
 
         /// <summary>

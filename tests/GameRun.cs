@@ -30,15 +30,36 @@ namespace Tests
             Program.Start();
         }
 
+        /// <summary>From the title into a round of the song select's item, by default up to Ready-Go.</summary>
+        public static void StartRound(int item, bool toReadyGo = true)
+        {
+            Start();
+            Do("click StartPanel/bgLoader", "click SelectPanel/n0/" + item, "click SelectPanel/goBtn");
+            if (toReadyGo) Do("wait 5");
+        }
+
+        /// <summary>Lets the round's music clock reach t.</summary>
+        public static void WaitUntilMusic(float t)
+        {
+            while (Time.time - BuyuManager.Inst.StartMusicTime < t - 0.001f) Engine.Step(1f / 60);
+        }
+
+        /// <summary>The key goes down in the frame at t of the music clock.</summary>
+        public static void PressAt(string key, float t)
+        {
+            WaitUntilMusic(t - 1f / 60);
+            Do("press " + key);
+        }
+
+        public static void Tap(string key, float t)
+        {
+            PressAt(key, t);
+            Do("release " + key);
+        }
+
         public static void Do(params string[] lines)
         {
             foreach (var line in lines) Program.Run(line);
-        }
-
-        /// <summary>Lets game time pass up to t seconds after the start.</summary>
-        public static void WaitUntil(float t)
-        {
-            while (Time.unscaledTime < t - 0.001f) Engine.Step(1f / 60);
         }
 
         public static T Get<T>(string path) where T : GObject
