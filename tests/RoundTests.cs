@@ -127,6 +127,7 @@ namespace Tests
             Assert.Null(GlobalData.Player.HomeData.GetFishHandBookById(301));
 
             Do("click JiesuanPanel/n14");
+            Assert.True(AppMain.Inst.GetComponent<AudioSource>().isPlaying);
             Assert.NotNull(Program.Find("SelectPanel"));
             Assert.Null(Program.Find("BuyuPanel"));
             Assert.Equal(0, Engine.ErrorCount);

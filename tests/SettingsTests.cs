@@ -11,7 +11,11 @@ namespace Tests
         [Fact]
         public void PauseSettingsResumeBackAndRestart()
         {
-            StartRound(0);
+            StartRound(0, false);
+            Do("wait 2", "click MenuPanel/pauseBtn", "wait 3");
+            Assert.False(Logged("sound 27"));
+            Do("click SettingPanel/close", "wait 5.8");
+            Assert.True(Logged("sound 27"));
             WaitUntilMusic(1.5f);
             var prompt = GameObject.Find("qte_1001").transform;
             Do("click MenuPanel/pauseBtn", "wait 1");
