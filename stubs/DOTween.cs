@@ -12,7 +12,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, OutQuad, InBack }
+    public enum Ease { Linear, OutQuad, InBack }
 
     public abstract class Tween
     {

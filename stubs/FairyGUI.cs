@@ -39,8 +39,6 @@ namespace FairyGUI
 
         public void Add(EventCallback0 callback) { callbacks.Add(callback); }
         public void Add(EventCallback1 callback) { callbacks.Add(callback); }
-        public void Remove(EventCallback0 callback) { callbacks.Remove(callback); }
-        public void Remove(EventCallback1 callback) { callbacks.Remove(callback); }
 
         public bool Call() { return Call(null); }
 
@@ -538,8 +536,6 @@ namespace FairyGUI
             items[callback] = new Entry { interval = interval, repeat = repeat, callback = callback, param = callbackParam };
         }
 
-        public bool Exists(TimerCallback callback) { return items.ContainsKey(callback); }
-
         public void Remove(TimerCallback callback)
         {
             if (!items.TryGetValue(callback, out var e)) return;
@@ -767,9 +763,5 @@ namespace FairyGUI.Utils
         readonly XElement element;
 
         internal XML(XElement element) { this.element = element; }
-
-        public string name { get { return element.Name.LocalName; } }
-
-        public string GetAttribute(string attrName) { return (string)element.Attribute(attrName); }
     }
 }

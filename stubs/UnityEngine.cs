@@ -14,7 +14,7 @@ namespace UnityEngine
 {
     public enum KeyCode { None, K, S }
 
-    public enum LogType { Error, Warning, Log }
+    public enum LogType { Error, Log }
 
     /// <summary>The frame loop the engine runs; the start and the tests step it.</summary>
     public static class Engine
@@ -37,7 +37,6 @@ namespace UnityEngine
 
         internal static bool IsDown(KeyCode k) { return down.Contains(k); }
         internal static bool IsUp(KeyCode k) { return up.Contains(k); }
-        internal static bool IsHeld(KeyCode k) { return held.Contains(k); }
 
         /// <summary>One frame of dt real seconds.</summary>
         public static void Step(float dt)
@@ -53,7 +52,6 @@ namespace UnityEngine
             Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.frameCount++;
 
             var list = components.OfType<MonoBehaviour>().ToArray();
             foreach (var b in list)
@@ -80,13 +78,12 @@ namespace UnityEngine
         /// <summary>Starts a fresh player: every object, tween, timer, view and clock is dropped.</summary>
         public static void Reset()
         {
-            foreach (var o in objects.ToArray()) Object.DestroyImmediate(o);
+            foreach (var o in objects.ToArray()) Object.Destroy(o);
             objects.Clear();
             components.Clear();
             held.Clear(); down.Clear(); up.Clear(); pending.Clear();
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0;
             Time.timeScale = 1;
-            Time.frameCount = 0;
             ErrorCount = 0;
             DG.Tweening.DOTween.KillAll();
             FairyGUI.Stage.Reset();
@@ -120,8 +117,6 @@ namespace UnityEngine
             if (!(obj is null) && !obj.destroyed) obj.DoDestroy();
         }
 
-        public static void DestroyImmediate(Object obj) { Destroy(obj); }
-
         internal virtual void DoDestroy() { destroyed = true; }
 
         // A destroyed object compares equal to null, as in Unity.
@@ -146,8 +141,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         public Transform transform { get; private set; }
         public bool activeSelf { get; private set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -324,10 +317,6 @@ namespace UnityEngine
             set { localPosition = parent is null ? value : value - parent.position; }
         }
 
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
         public void SetParent(Transform p)
         {
             var world = position;
@@ -395,7 +384,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static int frameCount { get; internal set; }
         public static float timeScale = 1;
     }
 
@@ -403,7 +391,6 @@ namespace UnityEngine
     {
         public static bool GetKeyDown(KeyCode key) { return Engine.IsDown(key); }
         public static bool GetKeyUp(KeyCode key) { return Engine.IsUp(key); }
-        public static bool GetKey(KeyCode key) { return Engine.IsHeld(key); }
     }
 
     public static class Debug
@@ -412,7 +399,6 @@ namespace UnityEngine
         public static Action<string> Sink = Console.WriteLine;
 
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
 
         static void Write(LogType type, object message)
