@@ -164,10 +164,11 @@ namespace Game
         void onClickBack()
         {
             GameConst.isGuide = false;
+            // Hidden while still fishing, so OnHide returns the menu bar to page 3.
+            Dispose();
             BuyuManager.Inst.BuyuExit();
             // Time scale is reset because the game was paused when this panel opened.
             Time.timeScale = 1;
-            Dispose();
         }
 
         void onClickRestart()

@@ -89,6 +89,7 @@ namespace Game
             GlobalData.LoaderUser();
 
             AppMain.Inst.ViewMgr.GetView<SelectPanel>("SelectPanel").Show();
+            AppMain.Inst.ViewMgr.GetView<MenuPanel>("MenuPanel").Show();
 
             Dispose();
         }

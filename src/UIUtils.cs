@@ -79,7 +79,7 @@ namespace Game
         }
 
         /// <summary>
-        /// Starts a round of the fish at that level behind the round panel and the menu bar.
+        /// Starts a round of the fish at that level behind the round panel, under the menu bar.
         /// </summary>
         public static void EnterBuyu(int fishId, int level)
         {
@@ -88,7 +88,6 @@ namespace Game
             GlobalData.Player.PStatus = PlayerStatus.Fishing;
             BuyuManager.Inst.Init();
             AppMain.Inst.ViewMgr.GetView<BuyuPanel>("BuyuPanel").Show();
-            AppMain.Inst.ViewMgr.GetView<MenuPanel>("MenuPanel").Show();
         }
 
         /// <summary>

@@ -11,11 +11,21 @@ namespace Tests
         [Fact]
         public void PauseSettingsResumeBackAndRestart()
         {
-            StartRound(0, false);
-            Do("wait 2", "click MenuPanel/pauseBtn", "wait 3");
+            // At home the settings have no Back or Restart, pause and resume nothing, and their
+            // music volume is the preview's and the round's.
+            Start();
+            Do("click StartPanel/bgLoader", "click MenuPanel/pauseBtn");
+            Assert.Null(Program.Find("SettingPanel/n20"));
+            Do("slide SettingPanel/n14/bar 50", "click SettingPanel/close", "wait 0.5");
+            Assert.Null(Program.Find("ResumePanel"));
+            Assert.Equal(1, Time.timeScale);
+            var music = AppMain.Inst.GetComponent<AudioSource>();
+            Assert.Equal(0.5f, music.volume, 3);
+            Do("click SelectPanel/goBtn", "wait 2", "click MenuPanel/pauseBtn", "wait 3");
             Assert.False(Logged("sound 27"));
             Do("click SettingPanel/close", "wait 5.8");
             Assert.True(Logged("sound 27"));
+            Assert.Equal(0.5f, music.volume, 3);
             WaitUntilMusic(1.5f);
             var prompt = GameObject.Find("qte_1001").transform;
             Do("click MenuPanel/pauseBtn", "wait 1");
@@ -58,6 +68,7 @@ namespace Tests
             Assert.Null(Program.Find("BuyuPanel"));
             Assert.Equal(PlayerStatus.Home, GlobalData.Player.PStatus);
             Assert.Equal(1, Time.timeScale);
+            Assert.Equal(3, Get<GComponent>("MenuPanel").GetController("c1").selectedIndex);
 
             Do("click MenuPanel/pauseBtn");
             Assert.Null(Program.Find("SettingPanel/n20"));

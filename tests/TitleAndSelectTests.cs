@@ -19,6 +19,7 @@ namespace Tests
 
             Do("click StartPanel/bgLoader");
             Assert.Null(Program.Find("StartPanel"));
+            Get<GButton>("MenuPanel/pauseBtn");
             var list = Get<GList>("SelectPanel/n0");
             Assert.Equal(3, list.numItems);
             Assert.Equal("Coral Waltz", Text("SelectPanel/n0/1/songNameText"));
