@@ -1,6 +1,7 @@
 using UnityEngine;
 using FairyGUI;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using DG.Tweening;
 using Spine;
@@ -84,7 +85,7 @@ namespace Game
 		/// </summary>
 		private void setSpeed(int speed)
 		{
-			float bpm = float.Parse(bgmTemp.musicBPM);
+			float bpm = float.Parse(bgmTemp.musicBPM, CultureInfo.InvariantCulture);
 			gameSpeed = speed / bpm;
 		}
 
@@ -154,7 +155,7 @@ namespace Game
 
 		public void CreateQteDataArray()
 		{
-			float bpm = float.Parse(bgmTemp.musicBPM);
+			float bpm = float.Parse(bgmTemp.musicBPM, CultureInfo.InvariantCulture);
 			// Seconds per half beat; at 120 BPM this is 0.25.
 			timediff = 60f / ( bpm * 2);
 			List<int> initList = new List<int>();

@@ -117,6 +117,7 @@ namespace Game
             // hidden take effect.
             changeClickRange();
             scoreText.text = "0";
+            flowIndex = 0;
             PlayFlowByIndex();
         }
 
@@ -168,7 +169,7 @@ namespace Game
         }
 
         /// <summary>
-        /// Next step for PlayFlowByIndex. It only ever increases.
+        /// Next step for PlayFlowByIndex. Each show starts the flow again from 0.
         /// </summary>
         private int flowIndex = 0;
         public static float startTime = 0;

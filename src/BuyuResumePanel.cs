@@ -59,6 +59,7 @@ namespace Game
             if(curNum == 0)
             {
                 Hide();
+                return;
             }
             AppMain.Inst.SoundMgr.PlayEffectById(28);
             numText.text = curNum.ToString();

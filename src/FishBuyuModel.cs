@@ -117,7 +117,7 @@ namespace Game
             Vector3 targetEndVec = new Vector3(fishtemp.endJumpParam[2], fishtemp.endJumpParam[3], cv.z);
             // Jump length comes from element row 999: moveBeats times timediff, divided by
             // gameSpeed below. 4 beats of 0.5 s at speed 2 take 1 s.
-            param.SetData(cv, targetEndVec, targetCenterVec, AppMain.Inst.ConfigMgr.BuyuElementConfig.Get(999).moveBeats * BuyuManager.Inst.timediff);
+            param.SetData(cv, targetCenterVec, targetEndVec, AppMain.Inst.ConfigMgr.BuyuElementConfig.Get(999).moveBeats * BuyuManager.Inst.timediff);
             param.flip = true;
 
 
@@ -129,10 +129,9 @@ namespace Game
 
             Anim.skeleton.flipX = param.flip;
 
-            // These fields are rewritten in place, so each call scales the window left by the
-            // previous call. From the initial 0.48–0.52, speed 1.5 gives 0.47–0.53.
-            this.comboMinT = comboCheckT - (comboCheckT - this.comboMinT) * BuyuManager.Inst.gameSpeed;
-            this.comboMaxT = comboCheckT + (comboMaxT - this.comboCheckT) * BuyuManager.Inst.gameSpeed;
+            // Each call widens the initial 0.48–0.52 window anew: speed 1.5 gives 0.47–0.53.
+            this.comboMinT = comboCheckT - (comboCheckT - 0.48f) * BuyuManager.Inst.gameSpeed;
+            this.comboMaxT = comboCheckT + (0.52f - this.comboCheckT) * BuyuManager.Inst.gameSpeed;
 
             Debug.Log("JumpHoldtime  " + param.time / BuyuManager.Inst.gameSpeed);
 

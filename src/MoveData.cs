@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Game
@@ -30,13 +31,13 @@ namespace Game
             data.Sv = new Vector3(elTemp.startPos[0], elTemp.startPos[1], elTemp.startPos[2]);
             data.Ev = new Vector3(elTemp.endPos[0], elTemp.endPos[1], elTemp.endPos[2]);
             data.Cv = new Vector3(elTemp.centerPos[0], elTemp.centerPos[1], elTemp.centerPos[2]);
-            // These config values are strings. float.Parse throws on empty or malformed text and
-            // follows the current culture's decimal separator.
-            data.MaxT = float.Parse(elTemp.goodEnd);
-            data.MinT = float.Parse(elTemp.goodStart);
-            data.CheckT = float.Parse(elTemp.hitTime);
-            data.CheckRate = float.Parse(elTemp.perfectRate);
-            data.WarningT = float.Parse(elTemp.warningTime);
+            // These config values are strings with a dot as the decimal separator, whatever the
+            // device's culture. float.Parse throws on empty or malformed text.
+            data.MaxT = float.Parse(elTemp.goodEnd, CultureInfo.InvariantCulture);
+            data.MinT = float.Parse(elTemp.goodStart, CultureInfo.InvariantCulture);
+            data.CheckT = float.Parse(elTemp.hitTime, CultureInfo.InvariantCulture);
+            data.CheckRate = float.Parse(elTemp.perfectRate, CultureInfo.InvariantCulture);
+            data.WarningT = float.Parse(elTemp.warningTime, CultureInfo.InvariantCulture);
             formatTime(data, BuyuManager.Inst.gameSpeed);
             return data;
         }

@@ -93,7 +93,7 @@ namespace Game
 
         private void exitOver(TrackEntry t)
         {
-            if (t.Animation.Name == "hit")
+            if (checkOver && t.Animation.Name == "hit")
             {
                 FairyGUI.Timers.inst.Add(BuyuManager.Inst.EndDealyTime,1,overCb); 
             }

@@ -93,6 +93,7 @@ namespace Game
         /// </summary>
         public void PlayFDefault()
         {
+            isLongAttacking = false;
             SpineUtil.PlayAction(Anim, "fDefault", true);
         }
 

@@ -73,6 +73,7 @@ namespace Game
 
         void setHistoryData(int hard)
         {
+            scoreLevelLoader.url = string.Empty;
             // A fish with an unlock requirement shows no rank until it is in the player's
             // FishList.
             if (fishTemp.openNeed != 0 && !GlobalData.Player.FishList.Contains(fishTemp.id))
@@ -82,7 +83,7 @@ namespace Game
 
             handdata = GlobalData.Player.HomeData.GetFishHandBookById(fishTemp.fishingBgmId[hard]);
 
-            // No record, or a zero best score, leaves the rank icon unchanged.
+            // No record, or a zero best score, leaves the rank icon empty.
             if (handdata == null || handdata.maxScore == 0)
             {
                 return;

@@ -83,9 +83,8 @@ namespace Game
 
         public int HpStaus
         {
-            // The percentage uses integer division before rounding. For example, curHp 37 and
-            // maxHp 120 gives 3700/120 = 30.
-            get { return Mathf.CeilToInt(curHp * 100 / maxHp); }
+            // The percentage is rounded up. For example, curHp 37 and maxHp 120 gives 31.
+            get { return Mathf.CeilToInt(curHp * 100f / maxHp); }
         }
     }
 }

@@ -47,7 +47,7 @@ namespace Game
                 {
                     Level1To2();
                 }
-                else
+                if (targetlevel == 3)
                 {
                     Level2To3();
                 }
@@ -131,7 +131,7 @@ namespace Game
                 QteModelMgr.ShowComboEffect();
             //播放一次然后播放循环
             SpineUtil.PlayAction(Anim, "fLevelup1", false, AnimSpeed);
-            SpineUtil.AddAction(Anim, DefaultName, true, 0.0f, AnimSpeed);
+            SpineUtil.AddAction(Anim, "fDefault2", true, 0.0f, AnimSpeed);
         }
 
 

@@ -105,6 +105,9 @@ namespace Tests
             Assert.Equal(PlayerStatus.Home, GlobalData.Player.PStatus);
             Assert.Null(GameObject.Find("Role"));
             Assert.Equal("Image/QteLevel/jiesuan_4", Get<GLoader>("SelectPanel/n0/0/scoreLevelLoader").url);
+            AppMain.Inst.ViewMgr.GetView<SelectPanel>("SelectPanel").ChangeLevel(1);
+            Assert.Equal("", Get<GLoader>("SelectPanel/n0/0/scoreLevelLoader").url);
+            AppMain.Inst.ViewMgr.GetView<SelectPanel>("SelectPanel").ChangeLevel(0);
             Do("click SelectPanel/goBtn", "wait 5");
             Tap("S", 2.0f);
             Assert.Equal(1, Score);
@@ -130,6 +133,15 @@ namespace Tests
             Assert.True(AppMain.Inst.GetComponent<AudioSource>().isPlaying);
             Assert.NotNull(Program.Find("SelectPanel"));
             Assert.Null(Program.Find("BuyuPanel"));
+            Assert.Equal(0, Engine.ErrorCount);
+
+            // Sunk by the missed final jump, which lands on the ship: the jump's end adds no success.
+            StartRound(1);
+            foreach (var (time, key) in new[] { (2f, "K"), (2.8f, "S"), (3.6f, "K") }) Tap(key, time);
+            WaitUntilMusic(15f);
+            Assert.Equal(new Vector3(-300, 150, -80), BuyuManager.Inst.bigFishModel.transform.position);
+            Assert.Equal("Image/QteLevel/jiesuan_failed", Get<GLoader>("JiesuanPanel/n76").url);
+            Assert.Null(GlobalData.Player.HomeData.GetFishHandBookById(201));
             Assert.Equal(0, Engine.ErrorCount);
         }
     }

@@ -49,6 +49,11 @@ namespace Tests
             Assert.Equal(0.62f, move.MaxT, 4);
             Assert.Equal(0.036f, move.CheckRate, 4);
             Assert.Equal(-220f, move.Sv.y);
+
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Assert.Equal(0.38f, MoveData.CreateByTempid(2).MinT, 4); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

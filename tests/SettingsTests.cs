@@ -46,8 +46,10 @@ namespace Tests
             Assert.Equal("2", Text("ResumePanel/n0"));
             Do("click MenuPanel/pauseBtn", "wait 2");
             Assert.Equal("2", Text("ResumePanel/n0"));
+            int ticks = Log.FindAll(l => l.EndsWith("sound 28")).Count;
             Do("click SettingPanel/mask", "wait 3.2");
             Assert.Null(Program.Find("ResumePanel"));
+            Assert.Equal(ticks + 3, Log.FindAll(l => l.EndsWith("sound 28")).Count);
             Assert.Equal(1, Time.timeScale);
             Assert.Equal(3, Get<GComponent>("MenuPanel").GetController("c1").selectedIndex);
             Assert.True(prompt.position.x < x);
