@@ -105,9 +105,10 @@ namespace Tests
             Assert.Equal(PlayerStatus.Home, GlobalData.Player.PStatus);
             Assert.Null(GameObject.Find("Role"));
             Assert.Equal("Image/QteLevel/jiesuan_4", Get<GLoader>("SelectPanel/n0/0/scoreLevelLoader").url);
-            AppMain.Inst.ViewMgr.GetView<SelectPanel>("SelectPanel").ChangeLevel(1);
+            var select = AppMain.Inst.ViewMgr.GetView<SelectPanel>("SelectPanel");
+            select.ChangeLevel(1);
             Assert.Equal("", Get<GLoader>("SelectPanel/n0/0/scoreLevelLoader").url);
-            AppMain.Inst.ViewMgr.GetView<SelectPanel>("SelectPanel").ChangeLevel(0);
+            select.ChangeLevel(0);
             Do("click SelectPanel/goBtn", "wait 5");
             Tap("S", 2.0f);
             Assert.Equal(1, Score);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Game;
 using UnityEngine;
 using Xunit;
@@ -50,10 +51,10 @@ namespace Tests
             Assert.Equal(0.036f, move.CheckRate, 4);
             Assert.Equal(-220f, move.Sv.y);
 
-            var culture = System.Globalization.CultureInfo.CurrentCulture;
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             try { Assert.Equal(0.38f, MoveData.CreateByTempid(2).MinT, 4); }
-            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]
