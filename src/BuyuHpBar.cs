@@ -1,7 +1,6 @@
 using DG.Tweening;
 using FairyGUI;
 using FairyGUI.Utils;
-using ActionScheduler = FairyGUI.Timers;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using FairyGUI;
 using FairyGUI.Utils;
-using ActionScheduler = FairyGUI.Timers;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using DG.Tweening;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using FairyGUI;
 using FairyGUI.Utils;
-using ActionScheduler = FairyGUI.Timers;
 
 namespace Game
 {

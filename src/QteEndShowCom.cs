@@ -2,7 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using FairyGUI;
 using FairyGUI.Utils;
-using ActionScheduler = FairyGUI.Timers;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using Spine;
