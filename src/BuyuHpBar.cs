@@ -56,7 +56,7 @@ namespace Game
         {
             // Width is hp fraction times the full width of 368. For example, 150 of 600 hp gives
             // 92.
-            curBar.width = ((float)shipdata.CurHp/(float)shipdata.maxHp)*368;
+            curBar.width = ((float)shipdata.CurHp/shipdata.maxHp)*368;
         }
 
         public void HideHpBar()
@@ -77,7 +77,7 @@ namespace Game
 
         private void updateHp(float t = 1f)
         {
-            curBar.width = ((float)shipdata.CurHp/(float)shipdata.maxHp)*368;
+            curBar.width = ((float)shipdata.CurHp/shipdata.maxHp)*368;
             if(moveTran.playing)
             {
                 moveTran.Stop();

@@ -172,7 +172,7 @@ namespace Game
             this.preTickTime = Time.time;
             // 终点星星的移动逻辑.
             this.endMoveTw = this.endAnim.transform.DOLocalMoveX(this.startAnim.transform.localPosition.x, this.HoldTime, false);
-            this.endMoveTw.SetEase<Tweener>(Ease.Linear);
+            this.endMoveTw.SetEase(Ease.Linear);
             this.endMoveTw.OnComplete(this.completeMove);
         }
 

@@ -75,7 +75,7 @@ namespace Game
                 AppMain.Inst.SoundMgr.PlayEffectById(14);
             }
             
-            changeCur = (int)curNum;
+            changeCur = curNum;
             // Integer division can give zero, so the step is clamped to at least 1 or at most -1
             // below. Example: mc = 45 gives 45 / 30 = 1.
             changeStep = mc / totalStep;
@@ -113,7 +113,7 @@ namespace Game
             // step never overshoots.
             if (Mathf.Abs(changeCur - curNum) <= Mathf.Abs(changeStep))
             {
-                changeCur = (int)curNum;
+                changeCur = curNum;
                 Timers.inst.Remove(changeMoneyText);
             }
 

@@ -90,7 +90,7 @@ namespace Game
             // s. Sv.x must exceed Ev.x for a positive duration.
             float t = (5000 + transform.position.x) / ((movedata.Sv.x - this.movedata.Ev.x) / this.timeCurve.continueTime);
             var tweener = transform.gameObject.transform.DOMoveX(-5000, t, false);
-            tweener.SetEase<Tweener>(Ease.Linear);
+            tweener.SetEase(Ease.Linear);
             tweener.OnComplete(completeLineOverMove);
         }
 

@@ -58,7 +58,7 @@ namespace Game
             // Keeps the start image at the same fraction of the visible height.
             startImg.y = (int)(1080 / rate) * (startImg.y / 1080f);
 
-            float s = (float)Screen.width / (float)Screen.height;
+            float s = (float)Screen.width / Screen.height;
             float t = 1920 / 1080f;
 
             // On screens wider than 16:9 the bottom edge is 1080/rate; on taller screens it is
