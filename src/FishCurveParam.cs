@@ -31,8 +31,7 @@ namespace Game
 		public Vector3 GetMarkVec()
 		{
 			float t = 0.75f;
-			Vector3 res = (1 - t) * (1 - t) * startVec + 2 * t * (1 - t) * centerVec + t * t * endVec;
-			return res;
+			return (1 - t) * (1 - t) * startVec + 2 * t * (1 - t) * centerVec + t * t * endVec;
 		}
 
 		public void Clear()

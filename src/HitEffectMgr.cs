@@ -61,8 +61,7 @@ namespace Game
 					return hitEffect;
 				}
 			}
-			HoldEffect newEffect = createHoldEffect(type);
-			return newEffect;
+			return createHoldEffect(type);
 		}
 
 		public HitEffect GetLineHitEffect()
@@ -75,8 +74,7 @@ namespace Game
 					return hitEffect;
 				}
 			}
-			HitEffect newEffect = createEffect(type);
-			return newEffect;
+			return createEffect(type);
 		}
 
 		public HitEffect GetHitEffect(int pos,int level)
@@ -105,8 +103,7 @@ namespace Game
 					return hitEffect;
 				}
 			}
-			HitEffect newEffect = createEffect(type);
-			return newEffect;
+			return createEffect(type);
 		}
 
 		public HitEffect GetEndShowEffect()

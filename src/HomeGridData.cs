@@ -423,12 +423,11 @@ namespace Game
         }
 
         /// <summary>
-        /// The template fetched here is not stored. Temp loads it lazily by id instead. The "U"
-        /// format records the creation time as universal full date/time text.
+        /// Temp loads the template lazily by id. The "U" format records the creation time as
+        /// universal full date/time text.
         /// </summary>
         public HomeItemData CreateByTemp(int id)
         {
-            SpecialItemTemp t = AppMain.Inst.ConfigMgr.SpecialItemConfig.Get(id);
             this.id = id;
             time = DateTime.Now.ToString("U");
             return this;
@@ -495,8 +494,7 @@ namespace Game
                 UnityEngine.Debug.LogError("homeid error " + homeid);
                 return null;
             }
-            var data = HomeDic[homeid][index];
-            return data;
+            return HomeDic[homeid][index];
         }
 
         /// <summary>

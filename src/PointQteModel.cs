@@ -100,8 +100,6 @@ namespace Game
                 this.anim.state.Start += onStart;
             }
 
-            int perValue = RandomUtil.Random(10);
-
             eleTemp = temp;
             this.overCb = ocv;
             SpineUtil.PlayAction(this.anim, "idle", true);

@@ -89,7 +89,7 @@ namespace Game
             // continueTime 2 give 1100/s, so from x 500 the slide to -5000 takes 5500 / 1100 = 5
             // s. Sv.x must exceed Ev.x for a positive duration.
             float t = (5000 + transform.position.x) / ((movedata.Sv.x - this.movedata.Ev.x) / this.timeCurve.continueTime);
-            var tweener = transform.gameObject.transform.DOMoveX(-5000, t, false);
+            var tweener = transform.DOMoveX(-5000, t, false);
             tweener.SetEase(Ease.Linear);
             tweener.OnComplete(completeLineOverMove);
         }

@@ -154,8 +154,6 @@ namespace Game
 
         void buildFishList()
         {
-            int[] arr = AppMain.Inst.ConfigMgr.GameConfig.Get(1).speed;
-
             fishIdList = new List<int>();
             
             var data = AppMain.Inst.ConfigMgr.FishConfig.Keys();
@@ -215,7 +213,6 @@ namespace Game
             AppMain.Inst.SoundMgr.cacheBgVol = AppMain.Inst.SoundMgr.BgVol;
             AppMain.Inst.SoundMgr.PlayBackGroundById(musicID, true, false);
             AppMain.Inst.SoundMgr.SetBgPlayTime(musicRange[0]);
-            SelectItem item = (SelectItem)songList.GetChildAt(2);
             isPlaying = true;
         }
 
@@ -248,10 +245,6 @@ namespace Game
 
         void changeSpeed(int num)
         {
-
-            FishingBgmTemp temp = AppMain.Inst.ConfigMgr.FishingBgmConfig.Get(curFishTemp.fishingBgmId[levelIndex]);
-            int bpm = (int)float.Parse(temp.musicBPM);
-
             // Stores the chosen speed index globally for the game to read.
             GameConst.GameSpeedIndex = num;
             speedIndex = num;
