@@ -251,7 +251,7 @@ namespace Game
 		}
 
 		public int GameStatus = 0;
-		public void ShowQteScore(int type)
+		public void ShowQteScore(int pos)
 		{
 			if (!Gameing)
 			{
@@ -262,10 +262,10 @@ namespace Game
 			// on it starts the end show, 2 means taps strike the fish during the end show.
 			switch (GameStatus) {
 				case 0:
-					QteClickMgr.Inst.TouchBegin(type);
+					QteClickMgr.Inst.TouchBegin(pos);
 					break;
 				case 1:
-					QteClickMgr.Inst.TouchBegin(type);
+					QteClickMgr.Inst.TouchBegin(pos);
 					if (bigFishModel.OnClick()) {
 						GameStatus = 2;
 						EndShow = Inst.scene.AddComponent<NormalEndShow>();
@@ -283,14 +283,14 @@ namespace Game
 			}
 		}
 
-		public void QteTouchEnd(int type)
+		public void QteTouchEnd(int pos)
 		{
 				if (!Gameing)
 				{
 					return;
 				}
 
-				QteClickMgr.Inst.TouchEnd(type);
+				QteClickMgr.Inst.TouchEnd(pos);
 		}
 
 		public void ShipRoleAttack(int type)

@@ -54,11 +54,11 @@ namespace Game
 			{
 				type = 1;
 			}
-			foreach(HoldEffect hitEffect in holdEffectList)
+			foreach(HoldEffect holdEffect in holdEffectList)
 			{
-				if (!hitEffect.UseFlag && hitEffect.EffectType == type)
+				if (!holdEffect.UseFlag && holdEffect.EffectType == type)
 				{
-					return hitEffect;
+					return holdEffect;
 				}
 			}
 			return createHoldEffect(type);

@@ -8,7 +8,7 @@ namespace Game
     /// </summary>
     public interface IQteModel
     {
-        void SetData(BuyuElementTemp temp, Action ocv, Action sucb, float td, int holdTime, MoveData movedata, float stime);
+        void SetData(BuyuElementTemp temp, Action overCb, Action sucOverCb, float timediff, int holdTime, MoveData movedata, float stime);
 
         void OnHit();
 

@@ -254,7 +254,7 @@ namespace Game
 		/// <summary>
 		/// 给长按元素设置完整参数.
 		/// </summary>
-        public void SetData(BuyuElementTemp temp, Action ocv, Action sucocv, float timediff, int holdTime, MoveData movedata, float stime)
+        public void SetData(BuyuElementTemp temp, Action overCb, Action sucOverCb, float timediff, int holdTime, MoveData movedata, float stime)
         {
             // Spine assets are swapped only when the template id changes. Reinitialising rebuilds
             // the animation state and drops its handlers, so eventAdded is cleared to reattach
@@ -282,8 +282,8 @@ namespace Game
 
             this.startAnim.transform.localPosition = Vector3.zero;
             this.barRender.transform.localPosition = this.BarPos;
-            this.FaileOverCb = ocv;
-            this.SucOverCb = sucocv;
+            this.FaileOverCb = overCb;
+            this.SucOverCb = sucOverCb;
             SpineUtil.PlayAction(this.startAnim, "idle", true);
             SpineUtil.PlayAction(this.endAnim, "idle", true);
 

@@ -89,7 +89,7 @@ namespace Game
         /// <summary>
         /// 给游戏元素设置参数.
         /// </summary>
-        public void SetData(BuyuElementTemp temp, Action ocv, Action sucb, float td, int holdTime, MoveData movedata, float stime)
+        public void SetData(BuyuElementTemp temp, Action overCb, Action sucOverCb, float timediff, int holdTime, MoveData movedata, float stime)
         {
             // The null check doubles as a one-time guard, so each handler is attached once per
             // component.
@@ -101,7 +101,7 @@ namespace Game
             }
 
             eleTemp = temp;
-            this.overCb = ocv;
+            this.overCb = overCb;
             SpineUtil.PlayAction(this.anim, "idle", true);
             anim.skeleton.FlipX = true;
         }

@@ -177,9 +177,9 @@ namespace Game
         /// 设置元素数据.
         /// </summary>
         /// <param name="stime">开始时间.</param>
-        /// <param name="td">Td.</param>
+        /// <param name="timediff">小节时间差.</param>
         /// <param name="holdTime">保持持续时间.</param>
-        public void SetData(BuyuElementTemp temp, float stime, float td, int holdTime)
+        public void SetData(BuyuElementTemp temp, float stime, float timediff, int holdTime)
         {
             eleTemp = temp;
 
@@ -192,18 +192,18 @@ namespace Game
                 // The object must carry a LineQteModel or PointQteModel component, or qteModel is
                 // null.
                 qteModel = this.gameObject.GetComponent<LineQteModel>();
-                qteModel.SetData(temp, lineOver, useOver, td, holdTime, movedata, stime);
+                qteModel.SetData(temp, lineOver, useOver, timediff, holdTime, movedata, stime);
 
             }
             else
             {
                 qteModel = this.gameObject.GetComponent<PointQteModel>();
-                qteModel.SetData(temp, useOver, null, td, holdTime, movedata, stime);
+                qteModel.SetData(temp, useOver, null, timediff, holdTime, movedata, stime);
             }
             this.clickPos = eleTemp.clickPos;
 
             // Curve duration in seconds: timeDiff 0.5, moveBeats 4 and speed 2 give 1 s.
-            this.SetDataTimeCurve(eleTemp.type, stime, td * eleTemp.moveBeats / BuyuManager.Inst.gameSpeed);
+            this.SetDataTimeCurve(eleTemp.type, stime, timediff * eleTemp.moveBeats / BuyuManager.Inst.gameSpeed);
         }
 
         public bool CheckClick()

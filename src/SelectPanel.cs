@@ -110,10 +110,10 @@ namespace Game
 
             AppMain.Inst.AdMgr.ShowBaner();
 
-            int a = RandomUtil.Random(0, 10);
+            int roll = RandomUtil.Random(0, 10);
 
             // About a 30% chance of an interstitial ad each time the panel is shown.
-            if (a < 3)
+            if (roll < 3)
             {
                 AppMain.Inst.AdMgr.ShowInterstitial();
             }
@@ -275,7 +275,7 @@ namespace Game
         {
            
             // Only children that exist are updated; the list count is read once.
-            for(int a = songList.numChildren, i = 0; i < a; i ++)
+            for(int count = songList.numChildren, i = 0; i < count; i ++)
             {
                 SelectItem child = (SelectItem)songList.GetChildAt(i);
 
