@@ -464,7 +464,7 @@ namespace Game
 		private void JumpFaild()
 		{
 			Debug.Log("大于跳出去了" + Time.time);
-			QteMiss(2);
+			QteMiss(BuyuConst.Pos_sea);
 			CalcShipHp();
 		}
 

@@ -238,24 +238,24 @@ namespace Game
         {
             // Presses and releases are dropped unless isPlaying is set, which covers the intro.
             if (!BuyuManager.Inst.isPlaying) return;
-            BuyuManager.Inst.ShowQteScore(1);
+            BuyuManager.Inst.ShowQteScore(BuyuConst.Pos_sky);
         } 
 
         private void onTouchBeginRightMask()
         {
             if (!BuyuManager.Inst.isPlaying) return;
-            BuyuManager.Inst.ShowQteScore(2);
+            BuyuManager.Inst.ShowQteScore(BuyuConst.Pos_sea);
         }
 
         private void onTouchEndLeftMask()
         {
             if (!BuyuManager.Inst.isPlaying) return;
-            BuyuManager.Inst.QteTouchEnd(1);
+            BuyuManager.Inst.QteTouchEnd(BuyuConst.Pos_sky);
         }
         private void onTouchEndRightMask()
         {
             if (!BuyuManager.Inst.isPlaying) return;
-            BuyuManager.Inst.QteTouchEnd(2);
+            BuyuManager.Inst.QteTouchEnd(BuyuConst.Pos_sea);
         }
         #region Effect
         /// <summary>

@@ -83,10 +83,10 @@ namespace Game
 			// 2 bai good up
 			// 3 ye good down
 			// 4 ye good up
-			int type = 1;
-			if (type == 2)
+			int type = bai_down_Type;
+			if (type == bai_up_Type)
 			{
-				type = 1;
+				type = bai_down_Type;
 			}
 			// Key is (type*10 + pos) * level. With type 1, pos 2 and level 1 it is 12; a key with
 			// no case in createEffect falls back to the good effect.

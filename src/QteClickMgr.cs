@@ -47,7 +47,7 @@ namespace Game
         /// </summary>
         public void TouchBegin(int pos)
         {
-            if (pos == 1)
+            if (pos == BuyuConst.Pos_sky)
             {
                 BuyuManager.Inst.Rolemodel.PlayLeftAttack();
             }

@@ -23,7 +23,7 @@ namespace Game
         /// 0无,1可点击,2失败.
         /// </summary>
         private int CheckStatus;
-        private int clickPos = 1;
+        private int clickPos = BuyuConst.Pos_sky;
         public TimeBezierCurve timeCurve;
         public bool warned;
         public BuyuElementTemp eleTemp;
@@ -313,9 +313,9 @@ namespace Game
 
 
             // 必须去除移动坐标数据.
-            if (this.clickPos == 1)
+            if (this.clickPos == BuyuConst.Pos_sky)
             {
-                // Elements at clickPos 1 stop on the curve where they were touched.
+                // Elements at the sky position stop on the curve where they were touched.
                 this.timeCurve.Stop();
             }
 
