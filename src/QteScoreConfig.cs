@@ -19,7 +19,7 @@ namespace Game
         /// </summary>
         public static void AddPackage()
         {
-            global::AppMain.Inst.ResMgr.AddUIPackage("QteScore");
+            AppMain.Inst.ResMgr.AddUIPackage("QteScore");
 
             UIObjectFactory.SetPackageItemExtension(UIPackage.GetItemURL("QteScore", "ClickCountItem"), typeof(QteClickCountItem));
             UIObjectFactory.SetPackageItemExtension(UIPackage.GetItemURL("QteScore", "QteStatusItem"), typeof(QteStatusItem));
@@ -27,7 +27,7 @@ namespace Game
 
         public static void RemovePakcage()
         {
-            global::AppMain.Inst.ResMgr.RemoveUIPackage("QteScore");
+            AppMain.Inst.ResMgr.RemoveUIPackage("QteScore");
         }
 
         public static QteClickCountItem GetClickCountItem()
